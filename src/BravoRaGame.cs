@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using Microsoft.Xna.Framework;
 using BravoRa.Game.GameObjects;
 using BravoRa.Engine;
@@ -59,18 +58,6 @@ namespace BravoRa.Game
 				Controller.StopRumble(objectLibrary);
 				base.CheckExit();
 			}
-		}
-
-		private void InitializeComponent()
-		{
-            this.SuspendLayout();
-            // 
-            // BravoRaGame
-            // 
-            this.Name = "BravoRaGame";
-            this.Size = new System.Drawing.Size(537, 314);
-            this.ResumeLayout(false);
-
 		}
 	}
 }

@@ -4,33 +4,19 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 
 using BravoRa.Stream;
-using BravoRa.Stream.Enums_Stream;
-using BravoRa.Stream.Blend_State;
-using BravoRa.Stream.Texture;
-using BravoRa.Stream.Depth_State;
-using BravoRa.Stream.Raster_State;
-using BravoRa.Stream.Stream_Buffer;
-using BravoRa.Stream.Material_Property;
-using BravoRa.Stream.Texture_Data;
+using static BravoRa.Stream.Enums_Stream;
 
 using BravoRa.Engine.ObjectLib;
 using BravoRa.Engine.GameObjects;
-using BravoRa.Engine.Globals.Enums_Engine;
-using BravoRa.Engine.Parser;
+using static BravoRa.Engine.Globals.Enums_Engine;
 using BravoRa.Engine.EventControl;
 using BravoRa.Engine.Globals;
-using XclnaEngine.PostScreen;
 
-using BravoRa.Lyf;
 using System.Diagnostics;
-using BravoRa.Engine.Texture;
 using BravoRa.Engine.Physics;
 
 

@@ -9,14 +9,11 @@ using Microsoft.Xna.Framework.Graphics;
 using Xclna.Xna.Animation;
 using BravoRa.Engine.Globals;
 using BravoRa.Engine.ObjectLib;
-using BravoRa.Engine.AI;
 using BravoRa.Engine.Controllers;
-using BravoRa.Engine.Utilities.WIN32;
 using BravoRa.Engine.Audio;
 using BravoRa.Engine.Utilities;
 using System.Diagnostics;
 using BravoRa.Stream.ShaderParameters;
-using BravoRa.Stream.Components;
 using BravoRa.Engine.Utilities.Logging;
 
 namespace BravoRa.Game.GameObjects

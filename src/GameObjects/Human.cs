@@ -8,14 +8,12 @@ using BravoRa.Engine.Globals;
 using BravoRa.Engine.Init;
 using BravoRa.Engine.Physics;
 using BravoRa.Engine.GameObjects;
-using BravoRa.Extension;
-using BravoRa.Extension.WinForm;
 using BravoRa.Engine.ObjectLib;
 using BravoRa.Engine.Utilities;
 using BravoRa.Stream.ShaderParameters;
-using BravoRa.Engine.Globals.Enums_Engine;
+using static BravoRa.Engine.Globals.Enums_Engine;
 using BravoRa.Stream;
-using BravoRa.Stream.Enums_Stream;
+using static BravoRa.Stream.Enums_Stream;
 using System.Diagnostics;
 
 namespace BravoRa.Game.GameObjects

@@ -7,11 +7,9 @@ using BravoRa.Engine.Globals;
 using BravoRa.Engine.Init;
 using BravoRa.Engine.Physics;
 using BravoRa.Engine.GameObjects;
-using BravoRa.Extension;
-using BravoRa.Extension.WinForm;
 using BravoRa.Engine.ObjectLib;
 using BravoRa.Engine.Utilities;
-using BravoRa.Engine.Globals.Enums_Engine;
+using static BravoRa.Engine.Globals.Enums_Engine;
 
 namespace BravoRa.Game.GameObjects
 {

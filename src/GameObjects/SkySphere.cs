@@ -10,12 +10,10 @@ using BravoRa.Engine.UserInterface;
 using BravoRa.Engine.ObjectLib;
 using BravoRa.Engine.Utilities;
 using BravoRa.Engine.GameObjects;
-using BravoRa.Extension;
-using BravoRa.Extension.WinForm;
 using BravoRa.Stream;
-using BravoRa.Stream.Enums_Stream;
+using static BravoRa.Stream.Enums_Stream;
 using BravoRa.Stream.ShaderParameters;
-using BravoRa.Engine.Globals.Enums_Engine;
+using static BravoRa.Engine.Globals.Enums_Engine;
 
 namespace BravoRa.Game.GameObjects
 {

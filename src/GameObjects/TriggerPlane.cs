@@ -6,15 +6,11 @@ using BravoRa.Engine.Globals;
 using BravoRa.Engine.ObjectLib;
 using BravoRa.Engine.Utilities;
 using BravoRa.Engine.GameObjects;
-using BravoRa.Game.Chat;
 using Microsoft.Xna.Framework.Graphics;
-using BravoRa.Engine.UI.Objects;
 using Microsoft.Xna.Framework;
 using BravoRa.Stream;
-using BravoRa.Stream.Enums_Stream;
-using BravoRa.Engine.Globals.Enums_Engine;
-using BravoRa.Engine.XML.XMLProcessors;
-using BravoRa.Engine.XML.SettingsProcessors;
+using static BravoRa.Stream.Enums_Stream;
+using static BravoRa.Engine.Globals.Enums_Engine;
 
 namespace BravoRa.Game.GameObjects
 {

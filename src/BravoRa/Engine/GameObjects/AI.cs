@@ -5,7 +5,7 @@ using BravoRa.Engine.GameObjects;
 using BravoRa.Engine.Globals;
 using BravoRa.Engine.Init;
 using BravoRa.Engine.ObjectLib;
-using BravoRa.Engine.Globals.Enums_Engine;
+using static BravoRa.Engine.Globals.Enums_Engine;
 
 namespace BravoRa.Engine.GameObjects
 {
