@@ -79,13 +79,12 @@ namespace BravoRa.Game.GameObjects
             if (collidedObject is Human && Statics_Engine.levelIndex == 0)
             {
                 Statics_Engine.PlayerSettings.lastSpawnPoint = this.mass.currentPosition;
-                // Only overwrites when lastNodeVisited is already nonzero, so a zero value is
-                // never replaced by a collision here.
-                if (GameEventHandler.CurrentGameConditions.lastNodeVisited != 0) { GameEventHandler.CurrentGameConditions.lastNodeVisited = this.arrowID; }
+                // Only overwrites when this is another checkpoint than the last one visited.
+                if (GameEventHandler.CurrentGameConditions.lastNodeVisited != this.arrowID) { GameEventHandler.CurrentGameConditions.lastNodeVisited = this.arrowID; }
             }
             if (collidedObject is ThoughtsAI && Statics_Engine.levelIndex != 0)
             {
-                if (GameEventHandler.CurrentGameConditions.lastNodeVisited != 0) { GameEventHandler.CurrentGameConditions.lastNodeVisited = this.arrowID; }
+                if (GameEventHandler.CurrentGameConditions.lastNodeVisited != this.arrowID) { GameEventHandler.CurrentGameConditions.lastNodeVisited = this.arrowID; }
             }
             return false;
         }

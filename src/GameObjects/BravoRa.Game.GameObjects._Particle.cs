@@ -69,9 +69,6 @@ namespace BravoRa.Game.GameObjects
 				return false;
 
 			draw.drawMethod = Enums_Stream.DrawMethod.SinglePass;
-			// Both names point to the same Draw object, so the technique and textures set below
-			// apply to both.
-			drawBoundingVolume = draw;
 			draw.technique = "BasicLightingShaderMain";
 			drawBoundingVolume.technique = "ShieldShaderMain";
 			objectModelName = load.node.Attributes["name"].Value;
@@ -177,9 +174,8 @@ namespace BravoRa.Game.GameObjects
 			if (angle > Math.PI * 2)
 				angle = 0;
 
-			// Cosine is used for both X and Z, so the offset moves back and forth along a diagonal
-			// rather than a circle.
-			Vector3 offset = new Vector3((float)(radius * Math.Cos(angle)), 0, (float)(radius * Math.Cos(angle)));
+			// Cosine for X and sine for Z, so the offset circles the particle.
+			Vector3 offset = new Vector3((float)(radius * Math.Cos(angle)), 0, (float)(radius * Math.Sin(angle)));
 			Billboard billboard;
 			// The trail grows to 10 billboards, then reuses them.
 			if (billboards.Count < 10)

@@ -112,9 +112,8 @@ namespace BravoRa.Game.GameObjects
             Matrix pitch = Matrix.CreateRotationX(-MathHelper.PiOver2);
             Matrix roll = Matrix.CreateRotationY(4.712389f);
             mass.currentRotation = Quaternion.CreateFromRotationMatrix(pitch * roll);
-			// The box is recentred at X=5000, Z=5000 at the plane's height each frame, not at the
-			// loaded X/Z.
-			mass.boundingVolume.UpdateBox(new Vector3(5000, mass.currentPosition.Y, 5000), mass.currentRotation, new Vector3(mass.scale.X, height, mass.scale.Z));
+			// The box is recentred on the plane's position each frame.
+			mass.boundingVolume.UpdateBox(mass.currentPosition, mass.currentRotation, new Vector3(mass.scale.X, height, mass.scale.Z));
 		}
 
 		/// <param name="collidedObject"></param>

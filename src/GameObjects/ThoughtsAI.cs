@@ -40,6 +40,9 @@ namespace BravoRa.Game.GameObjects
                 // The X used here differs from the constructor's.
                 mass.SetPosition(new Vector3(1253, 22, 857), Vector3.Zero);
             }
+            //Dead?
+            if (!IsAlive()) return;
+
             Vector3 destination = base.destination;
            
             // A destination of exactly Vector3.Zero is treated as none. Once within 50 units,
@@ -50,11 +53,6 @@ namespace BravoRa.Game.GameObjects
                     destinationReached = true;
             }
             
-            //Dead?
-            if (!IsAlive()) return;
-
-            // Steering runs before the alive check, so a dead walker still steps toward its
-            // destination but skips base.Update.
             terrainModEnabled = false;
             base.Update(ref objectLibrary);
         }
@@ -74,10 +72,8 @@ namespace BravoRa.Game.GameObjects
             Vector3 blant = mass.currentPosition;
 
             Billboard b1 = new Billboard(null);
-            // The position is added to itself, so the billboard sits at doubled coordinates. For
-            // example, (1243,22,857) places it at (2486,44,1714). textureList must hold at least
-            // one texture.
-            b1.Load(mass.currentPosition + blant, Vector3.Zero, 50, 50, draw.textureList[0]);
+            // The billboard sits at the walker. textureList must hold at least one texture.
+            b1.Load(blant, Vector3.Zero, 50, 50, draw.textureList[0]);
             billboards.Add(b1);
 
             for (int i = 0; i < billboards.Count; i++)

@@ -100,11 +100,11 @@ namespace BravoRa.Engine.GameObjects
             //Move Toward Direction
             MoveTowardDirection(Distance);
             // The walker only steps forward when it faces within PI/12 (15 degrees) of the target.
-            // The step size is |X+Z| of the unit direction: (0.6,0,0.8) gives 1.4, and
-            // (0.7,0,-0.7) gives 0. The returned offset is measured after the move.
+            // The step size is |X|+|Z| of the unit direction: (0.6,0,0.8) gives 1.4, and
+            // (0.7,0,-0.7) gives 1.4 too. The returned offset is measured after the move.
             if (DirectionToAngle(Distance) < Math.PI / 12)
             {
-                mass.MoveObject((float)Math.Abs(Distance.X + Distance.Z), 0);
+                mass.MoveObject((float)(Math.Abs(Distance.X) + Math.Abs(Distance.Z)), 0);
             }
             return destination - mass.currentPosition;
         }
