@@ -23,18 +23,16 @@ namespace BravoRa.Tests
         public const string Hud = "<hud><text name=\"timerText\" text=\"12\"/><image name=\"success\"/></hud>";
         public const string Terrain = "<terrain size=\"2500\" scale=\"4\" height=\"0\" propSurfaceTension=\"50\" particleSurfaceTension=\"50\"/>";
 
-        public int frames;
         public Action loaded;
-        public Action<TestGame> everyFrame;
 
         public BillboardList Billboards { get { return billboards; } }
 
         /// <summary>
         /// An object element with placeholder art; extra holds its other attributes.
         /// </summary>
-        public static string Object(string type, string name, float x, float z, string extra = "")
+        public static string Object(string type, string name, float x, float z, string extra = "", float y = 0)
         {
-            return $"<object type=\"{type}\" name=\"{name}\" x=\"{x}\" y=\"0\" z=\"{z}\" model=\"Content/_models/{name}\" texture=\"Content/_textures/{name}\" bumpTexture=\"Content/_textures/{name}Bump\" {extra}/>";
+            return $"<object type=\"{type}\" name=\"{name}\" x=\"{x}\" y=\"{y}\" z=\"{z}\" model=\"Content/_models/{name}\" texture=\"Content/_textures/{name}\" bumpTexture=\"Content/_textures/{name}Bump\" {extra}/>";
         }
 
         public static void WriteLevel(int index, string body)
@@ -59,7 +57,15 @@ namespace BravoRa.Tests
             TestGame game = new TestGame { loaded = loaded };
             SetKey(Keys.Escape, false);
             SetKey(Keys.F, false);
-            game.RunOneFrame();
+            try
+            {
+                game.RunOneFrame();
+            }
+            catch
+            {
+                game.Dispose();
+                throw;
+            }
             return game;
         }
 
@@ -91,11 +97,17 @@ namespace BravoRa.Tests
             loaded?.Invoke();
         }
 
-        protected override void Update(Microsoft.Xna.Framework.GameTime gameTime)
+        /// <summary>
+        /// Whether the game has asked its window to close. Run() cannot be followed by another
+        /// game in one process on Mesa, so tests run frames one at a time and read the request.
+        /// </summary>
+        public bool ExitRequested
         {
-            frames++;
-            everyFrame?.Invoke(this);
-            base.Update(gameTime);
+            get
+            {
+                object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+                return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
+            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 using BravoRa.Engine.Globals;
 using BravoRa.Engine.GameObjects;
@@ -29,16 +28,14 @@ namespace BravoRa.Engine.Physics
         public GameObject gameObjectPointer;
 
         /// <summary>
-        /// Places the mass at position, facing lookAt.
+        /// Places the mass at position, facing lookAt; the rotation it was turned by stays.
         /// </summary>
         public void SetPosition(Vector3 position, Vector3 lookAt)
         {
             currentPosition = position;
             Vector3 facing = new Vector3(lookAt.X - position.X, 0, lookAt.Z - position.Z);
-            if (facing == Vector3.Zero)
-                return;
-            normalVector = Vector3.Normalize(facing);
-            currentRotation = Quaternion.CreateFromAxisAngle(Vector3.Up, (float)Math.Atan2(-normalVector.X, -normalVector.Z));
+            if (facing != Vector3.Zero)
+                normalVector = Vector3.Normalize(facing);
         }
 
         /// <summary>
