@@ -32,7 +32,7 @@ namespace BravoRa.Engine
         public static ObjectLibrary objectLibrary = new ObjectLibrary();
         public static HeadsUpDisplay HUD;
 
-        protected GraphicsDeviceManager graphics;
+        private GraphicsDeviceManager graphics;
         protected Renderer renderer;
         protected BillboardList billboards = new BillboardList();
         private UserDefinedTypes userDefinedTypes;

@@ -22,8 +22,8 @@ namespace BravoRa.Engine.Physics
 
         public float radius
         {
-            get { return sphere.HasValue ? sphere.Value.Radius : (box.Value.Max - box.Value.Min).Length() / 2; }
-            set { if (sphere.HasValue) sphere = new BoundingSphere(sphere.Value.Center, value); }
+            get { return sphere.Value.Radius; }
+            set { sphere = new BoundingSphere(sphere.Value.Center, value); }
         }
 
         public void UpdateSphere(Vector3 centre)
