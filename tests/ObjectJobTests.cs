@@ -251,18 +251,20 @@ namespace BravoRa.Tests
         [Fact]
         public void TriggerPlaneAtTheLastChallengeLoadsTheNextLevelOrExits()
         {
-            string level = TestGame.Hud + TestGame.Object("Human", "p", 1000, 1000) + TestGame.Object("TriggerPlane", "gate", 1000, 1000, "scale=\"300,1,300\"");
-            TestGame.WriteLevel(93, level + TestGame.Object("Prop", "marker", 500, 500));
+            string human = TestGame.Hud + TestGame.Object("Human", "p", 1000, 1000);
+            TestGame.WriteLevel(93, human + TestGame.Object("TriggerPlane", "gate", 1500, 1500, "scale=\"300,1,300\""));
             File.Delete(Path.Combine(AppContext.BaseDirectory, "Content", "_levels", "level94.xml"));
-            using TestGame game = TestGame.Start(level, 92, () => Statics_Engine.GameSettings.currentChallengeNumber = 3);
-
-            Assert.Equal(Enums_Engine.EngineState.GameNext, Statics_Engine.SystemSettings.gameState);
-            game.Frames(1);
-            Assert.Equal(93, Statics_Engine.levelIndex);
-            Assert.NotNull(TestGame.Find<Prop>("marker"));
+            using TestGame game = TestGame.Start(human + TestGame.Object("TriggerPlane", "gate", 1000, 1000, "scale=\"300,1,300\""), 92,
+                () => Statics_Engine.GameSettings.currentChallengeNumber = 3);
 
             game.Frames(2);
+            Assert.Equal(93, Statics_Engine.levelIndex);
+            Assert.Equal(Enums_Engine.EngineState.Stage, Statics_Engine.SystemSettings.gameState);
+
+            TestGame.Find<TriggerPlane>("gate").mass.currentPosition = new Vector3(1000, 0, 1000);
+            game.Frames(3);
             Assert.Equal(Enums_Engine.EngineState.Exit, Statics_Engine.SystemSettings.gameState);
+            Assert.True(game.ExitRequested);
         }
 
         [Fact]
