@@ -159,9 +159,9 @@ namespace BravoRa.Engine.GameObjects
             Vector2 v2 = new Vector2(mass.normalVector.X, mass.normalVector.Z);
             v2.Normalize();
 
-            // Acos returns 0 to PI with no sign, so the turn side must be chosen separately. A dot
-            // product rounded past 1 gives NaN.
-            return (float)Math.Acos(Vector2.Dot(v1, v2));
+            // Acos returns 0 to PI with no sign, so the turn side must be chosen separately. The dot
+            // product is clamped, as rounding can take it just past 1.
+            return (float)Math.Acos(MathHelper.Clamp(Vector2.Dot(v1, v2), -1, 1));
         }
     }
 }
