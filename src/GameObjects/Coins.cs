@@ -232,7 +232,7 @@ namespace BravoRa.Game.GameObjects
                     // vertical force and the force needed to stop the vertical velocity within one
                     // dt.
                     mass.AddForce(new Vector3(0, heightDifference * terrain.propSurfaceTension, 0) - (
-                        new Vector3(0, mass.totalForce.Y, 0) + new Vector3(0, mass.velocity.Y * (float)mass.mass / (float)Statics_Engine.SystemSettings.dt, 0)));
+                        new Vector3(0, mass.totalForce.Y, 0) + new Vector3(0, mass.velocity.Y * mass.mass / Statics_Engine.SystemSettings.dt, 0)));
                 }
             }            
 		}

@@ -139,7 +139,7 @@ namespace BravoRa.Game.GameObjects
 				if (combinedTangentialForce.Length() >= 0.5f)
 				{
 					mass.AddForce(mass.mass * -gravityTangentialComponent);
-					mass.AddFriction(mass.dynamicFrictionCoefficient + ((GameObject)terrain).mass.dynamicFrictionCoefficient,
+					mass.AddFriction(mass.dynamicFrictionCoefficient + terrain.mass.dynamicFrictionCoefficient,
 						Vector3.Distance(mass.mass * gravityNormalComponent, totalForceNormalComponent), combinedTangentialForce);
 				}
 				else

@@ -177,7 +177,7 @@ namespace BravoRa.Game.GameObjects
 					// Adds a spring force in proportion to depth and cancels the remaining
 					// vertical force and velocity, so the plane settles on the surface.
 					mass.AddForce(new Vector3(0, heightDifference * terrain.propSurfaceTension, 0) - (
-						new Vector3(0, mass.totalForce.Y, 0) + new Vector3(0, mass.velocity.Y * (float)mass.mass / (float)Statics_Engine.SystemSettings.dt, 0)));
+						new Vector3(0, mass.totalForce.Y, 0) + new Vector3(0, mass.velocity.Y * mass.mass / Statics_Engine.SystemSettings.dt, 0)));
 				}
 			}
 		}

@@ -104,7 +104,7 @@ namespace BravoRa.Engine.GameObjects
             // (0.7,0,-0.7) gives 1.4 too. The returned offset is measured after the move.
             if (DirectionToAngle(Distance) < Math.PI / 12)
             {
-                mass.MoveObject((float)(Math.Abs(Distance.X) + Math.Abs(Distance.Z)), 0);
+                mass.MoveObject(Math.Abs(Distance.X) + Math.Abs(Distance.Z), 0);
             }
             return destination - mass.currentPosition;
         }
