@@ -86,8 +86,6 @@ namespace BravoRa.Game.GameObjects
         #region Interface
         public override void Update(ref ObjectLibrary objectLibrary)
         {
-            Random random = new Random();
-
             #region Position
             //Set Scale And Rotation
             mass.Rotate(0, 0.01f);

@@ -43,8 +43,6 @@ namespace BravoRa.Game.GameObjects
             //Dead?
             if (!IsAlive()) return;
 
-            Vector3 destination = base.destination;
-           
             // A destination of exactly Vector3.Zero is treated as none. Once within 50 units,
             // destinationReached stops all further steering.
             if (destination != Vector3.Zero && !destinationReached) 
@@ -69,11 +67,10 @@ namespace BravoRa.Game.GameObjects
             Texture2D tex = Statics_Engine.SystemSettings.content.Load<Texture2D>("Content/_textures/bomb1");
 
             List<Billboard> billboards = new List<Billboard>();
-            Vector3 blant = mass.currentPosition;
 
             Billboard b1 = new Billboard(null);
             // The billboard sits at the walker. textureList must hold at least one texture.
-            b1.Load(blant, Vector3.Zero, 50, 50, draw.textureList[0]);
+            b1.Load(mass.currentPosition, Vector3.Zero, 50, 50, draw.textureList[0]);
             billboards.Add(b1);
 
             for (int i = 0; i < billboards.Count; i++)

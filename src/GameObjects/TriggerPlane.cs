@@ -74,8 +74,6 @@ namespace BravoRa.Game.GameObjects
             {
                 triggered = true;
 
-                Player player = collidedObject as Player;//cast to player
-
                 if (Statics_Engine.GameSettings.currentChallengeNumber == 3)
                 {
                     Statics_Engine.SystemSettings.gameState = EngineState.GameNext;
