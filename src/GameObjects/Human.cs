@@ -34,7 +34,7 @@ namespace BravoRa.Game.GameObjects
         private const double MAGIC_HEALTH_NUMBER = 1.475;
 
         private int timerIndex;
-        private int positIndex;
+        private int positionIndex;
         public int expIndex;
         private int successIndex;
         private int thoughtIndex;
@@ -124,7 +124,7 @@ namespace BravoRa.Game.GameObjects
                 if (BravoRaEngine.HUD.textDisplays[i].name == "timerText")
                     timerIndex = i;
                 if (BravoRaEngine.HUD.textDisplays[i].name == "positionText")
-                    positIndex = i;
+                    positionIndex = i;
                 if (BravoRaEngine.HUD.textDisplays[i].name == "expPointsNum")
                     expIndex = i;
             }
